@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class ComboText : MonoBehaviour {
+	
+	public tk2dTextMesh theText;
+	
+	void Start () {
+		
+		
+		
+	}
+	
+	void Update () {
+		
+	}
+}

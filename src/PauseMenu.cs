@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class PauseMenu : MonoBehaviour {
+	
+	void Start () {
+		Galrovio.SoundSystem.FadeSoundTrack(1, .3f, .3f);
+		Time.timeScale = 0;
+	}
+	
+	public void ResumeBtn () {
+		Time.timeScale = 1;
+		Destroy(gameObject);
+		Galrovio.SoundSystem.FadeSoundTrack(1, .7f, .3f);
+	}
+	
+	public void MenuBtn () {
+		
+		GameManager.SharedManager().startNewMusic = true;
+
+		Galrovio.Util2.TransitionScene("MenuScene");
+		
+	}
+	
+	void OnDestroy () {
+		Time.timeScale = 1;
+	}
+}
