@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class WaveText : MonoBehaviour {
+	
+	public tk2dTextMesh textMesh;
+}
