@@ -117,8 +117,7 @@ namespace Galrovio
 		}
 
 		/// <summary>
-		/// Repeats the selector, then removes it after duration seconds. The removal timer is
-		/// always scaled time, whatever isRealTime says.
+		/// Repeats the selector, then removes it after duration seconds.
 		/// </summary>
 		public static void ScheduleForDuration(Action selector, float duration, float interval = 0, bool isRealTime = false, bool deleteOnLevelChange = true)
 		{
@@ -126,7 +125,7 @@ namespace Galrovio
 			Schedule(selector, interval, 0, 4294967294u, isRealTime, deleteOnLevelChange);
 			ScheduleOnce(() => {
 				Unschedule(selector);
-			}, duration, false);
+			}, duration, isRealTime, deleteOnLevelChange);
 		}
 
 		public static void Unschedule(Action selector)

@@ -155,9 +155,7 @@ namespace Galrovio
             double lastTime = SaveSystem.GetDouble(timerName, -1);
             double currTime = DateTime.UtcNow.Subtract(new DateTime(2013, 1, 1)).TotalSeconds;
             double timeDiff = currTime - lastTime;
-            // Negative while still running, so the time left comes back as a value of zero or
-            // below, not a positive count.
-            double timeLeft = timeDiff - (double)timeInSec;
+            double timeLeft = (double)timeInSec - timeDiff;
 
             Debug.Log(timerName + " - Timer Time Left: " + timeLeft + " sec");
 
