@@ -21,6 +21,8 @@ public abstract class GameTest : IDisposable
 		SetStatic(typeof(GameManager), "_sharedManager", null);
 		((List<SelectorTimer>)GetStatic(typeof(ScheduleSystem), "timerList")).Clear();
 		SetStatic(typeof(InputSystem), "_touches", null);
+		SetStatic(typeof(SoundSystem), "effectsPlayingNum", 0);
+		((Dictionary<int, AudioSource>)GetStatic(typeof(SoundSystem), "soundTrackDict")).Clear();
 		Console.SetOut(log);
 	}
 

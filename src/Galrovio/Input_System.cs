@@ -108,6 +108,8 @@ namespace Galrovio{
 	      * Summary: unity: init input listeners on object awake
 	    **********************************************/
 		void Awake(){
+			// Registered before Poll, whose reads of touches would otherwise create another instance (and so on without end).
+			_sharedInstance = this;
 			// Axes must exist before the first Poll, which reads the table.
 			InitAxes(emulatedAxes);
 			Poll();

@@ -133,6 +133,9 @@ namespace UnityEngine
 				if (!r.owner.alive || !r.owner.go.activeInHierarchy || !r.steps.MoveNext()) routines.Remove(r);
 			}
 
+			foreach (MonoBehaviour b in behaviours.Where(x => x.started).ToArray())
+				if (Runs(b)) Call(b, "LateUpdate", null, out _);
+
 			double now = Time.now;
 			while (true)
 			{

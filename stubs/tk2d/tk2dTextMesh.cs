@@ -1,4 +1,4 @@
-// Stand-in for 2D Toolkit: text meshes (the screen shows the committed text; glyphs have a fixed size).
+// Stand-in for 2D Toolkit: text meshes (the screen shows the committed text, committed at the latest at the end of the frame; glyphs have a fixed size).
 using UnityEngine;
 
 public class tk2dTextMesh : MonoBehaviour
@@ -14,6 +14,12 @@ public class tk2dTextMesh : MonoBehaviour
 	public void Commit()
 	{
 		committedText = text;
+	}
+
+	// tk2d 2.x commits a changed text at the end of the frame by itself (Commit only makes it show at once).
+	void LateUpdate()
+	{
+		Commit();
 	}
 
 	public Vector2 GetMeshDimensionsForString(string str)
