@@ -290,9 +290,8 @@ namespace Galrovio
             go.transform.position = target;
             go.transform.parent = audioMap.transform;
 
-            // The holder object is destroyed after one clip length, which also removes the child
-            // source even when it loops.
-            Destroy(go, clip.length);
+            // The holder object is destroyed when its child source ends.
+            Destroy(go, clip.length * loopNum / pitch - offsetSec);
             return Play3dEffect(clip, go, offsetSec, loopNum, volume, pitch);
         }
 

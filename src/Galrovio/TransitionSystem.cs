@@ -153,9 +153,6 @@ namespace Galrovio
 			_sharedInstance.faderTransitionDuration = duration/2;
 			_sharedInstance.activeFaderTransition = TransitionMe(fadeIn.ToString(), duration/2, true);
 			_sharedInstance.faderDelegate = theDelegate;
-			// PauseOnLastFrame is cleared after creation, overriding the true passed to
-			// TransitionMe.
-			_sharedInstance.activeFaderTransition.m_transParam.PauseOnLastFrame = false;
 
 			_sharedInstance.faderFadeOutName = fadeOut.ToString();
 			return _sharedInstance.activeFaderTransition;
