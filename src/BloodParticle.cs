@@ -43,8 +43,7 @@ public class BloodParticle : Particle
 		
 		if (transform.position.x - (width/3) < 0)
 		{
-			// The two-argument Vector3 constructor sets z to 0.
-			transform.position = new Vector3(0 + (width/3), transform.position.y);
+			transform.position = new Vector3(0 + (width/3), transform.position.y, transform.position.z);
 			if (dx < 0)
 			{
 				dx = dx * -0.15f;

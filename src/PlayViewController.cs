@@ -1166,7 +1166,7 @@ public class PlayViewController : MonoBehaviour {
 			// TouchMoved must remove both entries for each finger.
 			touchEnemyDictionary.Add(touch.fingerId, theEnemy);
 			
-			_Enemy.transform.position = new Vector3(touchPoint.x, touchPoint.y-Util2.SpriteWidth(_Enemy)/2, _Enemy.transform.position.z);
+			_Enemy.transform.position = new Vector3(touchPoint.x, touchPoint.y-Util2.SpriteHeight(_Enemy)/2, _Enemy.transform.position.z);
 		}else{
 			return;
 		}
@@ -1280,7 +1280,7 @@ public class PlayViewController : MonoBehaviour {
 			// Dragging a held enemy downward into the ground kills it in place with splash damage,
 			// then drops the touch.
 			if(_Enemy.transform.position.y < groundOffsetVar + 30 - 15 && !_Enemy.dead && touchPoint.y - previousPoint.y < 0){
-				_Enemy.transform.position = new Vector3(_Enemy.transform.position.x, groundOffsetVar + 30 - 15, _Enemy.transform.position.x);
+				_Enemy.transform.position = new Vector3(_Enemy.transform.position.x, groundOffsetVar + 30 - 15, _Enemy.transform.position.z);
 				
 				_Enemy.HandleEnterFrame(0);
 				KillMe(theEnemy, false, true);
