@@ -15,7 +15,6 @@ public class AbilityTests : GameTest
 	// Saved progress owns the abilities at these levels (in names order); the wave is levelNum + 1.
 	static PlayViewController Play(int wave, params int[] levels)
 	{
-		Math2.random = new System.Random(1);
 		SaveSystem.SetInt("levelNum", wave - 1);
 		for (int i = 0; i < names.Length; i++) SaveSystem.SetInt("ability" + names[i] + "Level", i < levels.Length ? levels[i] : 0);
 		if (Engine.Scene != "PlayScene") Open("PlayScene");

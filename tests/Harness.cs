@@ -23,6 +23,7 @@ public abstract class GameTest : IDisposable
 		SetStatic(typeof(InputSystem), "_touches", null);
 		SetStatic(typeof(SoundSystem), "effectsPlayingNum", 0);
 		((Dictionary<int, AudioSource>)GetStatic(typeof(SoundSystem), "soundTrackDict")).Clear();
+		Math2.random = new System.Random(1);
 		Console.SetOut(log);
 	}
 
