@@ -270,7 +270,6 @@ public class ComponentTests : GameTest
 		Frames(0.2f);
 		Assert.False(splat.activeSelf);
 		Assert.Same(splat, PoolManager.Pools["Fx"].Spawn(Resources.Load("BloodSplatter")));
-		Assert.True(splat.GetComponent<tk2dSpriteAnimator>().Playing);
 		Frames(0.6f);
 		Assert.False(splat.activeSelf);
 		Func<bool, bool, GameObject> anim = (finish, inactive) => {

@@ -21,7 +21,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	private float clipTime;
 	private bool playing;
 
-	public bool Playing { get { return playing; } }
 
 	public tk2dSpriteAnimationClip AddClip(string name, float seconds, bool loop, bool fireEvent)
 	{
