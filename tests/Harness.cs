@@ -24,6 +24,7 @@ public abstract class GameTest : IDisposable
 		SetStatic(typeof(SoundSystem), "effectsPlayingNum", 0);
 		((Dictionary<int, AudioSource>)GetStatic(typeof(SoundSystem), "soundTrackDict")).Clear();
 		Math2.random = new System.Random(1);
+		Player.Paced = true;
 		Console.SetOut(log);
 	}
 
