@@ -223,27 +223,25 @@ public static class Layout
 		Badge(Button("MoreBtn", "More Games", vc, "MoreBtn", 284, 70));
 	}
 
-	static GameObject Prefab(string name, Func<GameObject> build) { return Engine.AddPrefab(name, build); }
-
 	static void Prefabs()
 	{
-		Prefab("TransitionToolkit", () => { var go = new GameObject("TransitionToolkit"); go.AddComponent<XTransitionToolkit>(); return go; });
-		Prefab("LoadingScreen", () => Sprite("LoadingScreen", 568, 320, 284, 160).gameObject);
-		Prefab("InstructionOverlay", () => {
+		Engine.AddPrefab("TransitionToolkit", () => { var go = new GameObject("TransitionToolkit"); go.AddComponent<XTransitionToolkit>(); return go; });
+		Engine.AddPrefab("LoadingScreen", () => Sprite("LoadingScreen", 568, 320, 284, 160).gameObject);
+		Engine.AddPrefab("InstructionOverlay", () => {
 			var root = Obj("InstructionOverlay", 0, 0);
 			root.AddComponent<InstructionOverlay>().goalText = Text("GoalText", "", 284, 200, root);
 			Button("ContinueBtn", "Continue", root, "ContinueBtn", 284, 110, root);
 			return root;
 		});
-		Prefab("PauseMenu", () => {
+		Engine.AddPrefab("PauseMenu", () => {
 			var root = Obj("PauseMenu", 0, 0);
 			root.AddComponent<PauseMenu>();
 			Button("ResumeBtn", "Resume", root, "ResumeBtn", 284, 180, root);
 			Button("MenuBtn", "Menu", root, "MenuBtn", 284, 125, root);
 			return root;
 		});
-		Prefab("AbilityOverlay", AbilityOverlayPrefab);
-		Prefab("BonusOverlay", () => {
+		Engine.AddPrefab("AbilityOverlay", AbilityOverlayPrefab);
+		Engine.AddPrefab("BonusOverlay", () => {
 			var root = Obj("BonusOverlay", 0, 0);
 			var bonus = root.AddComponent<BonusOverlay>();
 			bonus.comboText = Text("ComboValue", "0", 284, 210, root);
@@ -252,7 +250,7 @@ public static class Layout
 			Badge(Button("MoreBtn", "More Games", root, "MoreBtn", 284, 45, root));
 			return root;
 		});
-		Prefab("CreditMenu", () => {
+		Engine.AddPrefab("CreditMenu", () => {
 			var root = Obj("CreditMenu", 0, 0);
 			root.AddComponent<CreditMenu>();
 			root.AddComponent<KillMeFunction>();
@@ -263,18 +261,18 @@ public static class Layout
 			Button("CloseBtn", "Close", root, "KillMe", 520, 295, root);
 			return root;
 		});
-		Prefab("FeedbackText", () => { var t = Text("FeedbackText", "", 0, 0); t.gameObject.AddComponent<FeedbackText>().theText = t; return t.gameObject; });
-		Prefab("ComboText", () => { var t = Text("ComboText", "", 0, 0); t.gameObject.AddComponent<ComboText>().theText = t; return t.gameObject; });
-		Prefab("WaveText", () => { var t = Text("WaveText", "", 0, 0); t.gameObject.AddComponent<WaveText>().textMesh = t; return t.gameObject; });
-		Prefab("Cloud", () => { var s = Sprite("Cloud", 80, 40, 0, 0); s.gameObject.AddComponent<Cloud>(); return s.gameObject; });
-		Prefab("BloodParticle", () => {
+		Engine.AddPrefab("FeedbackText", () => { var t = Text("FeedbackText", "", 0, 0); t.gameObject.AddComponent<FeedbackText>().theText = t; return t.gameObject; });
+		Engine.AddPrefab("ComboText", () => { var t = Text("ComboText", "", 0, 0); t.gameObject.AddComponent<ComboText>().theText = t; return t.gameObject; });
+		Engine.AddPrefab("WaveText", () => { var t = Text("WaveText", "", 0, 0); t.gameObject.AddComponent<WaveText>().textMesh = t; return t.gameObject; });
+		Engine.AddPrefab("Cloud", () => { var s = Sprite("Cloud", 80, 40, 0, 0); s.gameObject.AddComponent<Cloud>(); return s.gameObject; });
+		Engine.AddPrefab("BloodParticle", () => {
 			var s = Sprite("BloodParticle", 4, 4, 0, 0);
 			var p = s.gameObject.AddComponent<BloodParticle>();
 			p.theSprite = s;
 			p.affectedByGravity = true;
 			return s.gameObject;
 		});
-		Prefab("BloodSplatter", () => {
+		Engine.AddPrefab("BloodSplatter", () => {
 			var s = Sprite("BloodSplatter", 16, 16, 0, 0);
 			var animator = s.gameObject.AddComponent<tk2dSpriteAnimator>();
 			animator.AddClip("Splat", 0.5f, false, false);
@@ -285,9 +283,9 @@ public static class Layout
 			helper.theAnimator = animator;
 			return s.gameObject;
 		});
-		Prefab("GodFist", () => Sprite("GodFist", 60, 80, 0, 0).gameObject);
-		Prefab("ScrollViewCircleBlack", () => Sliced("ScrollViewCircleBlack", 8, 8, 0, 0).gameObject);
-		Prefab("ScrollingItemCircle", () => Sprite("ScrollingItemCircle", 8, 8, 284, 40).gameObject);
+		Engine.AddPrefab("GodFist", () => Sprite("GodFist", 60, 80, 0, 0).gameObject);
+		Engine.AddPrefab("ScrollViewCircleBlack", () => Sliced("ScrollViewCircleBlack", 8, 8, 0, 0).gameObject);
+		Engine.AddPrefab("ScrollingItemCircle", () => Sprite("ScrollingItemCircle", 8, 8, 284, 40).gameObject);
 		EnemyPrefab("EnemyHammer", 24, 48, 30, 4, 5, 5, 0, 20, 1, true, false);
 		EnemyPrefab("EnemyHammerBig", 48, 96, 18, 12, 15, 5, 0, 40, 6, true, false);
 		EnemyPrefab("EnemyAk", 24, 48, 30, 3, 200, 40, 0, 20, 2, false, false);
@@ -329,7 +327,7 @@ public static class Layout
 	static void EnemyPrefab(string name, float w, float h, float speed, float damage, float range, float rangeRandom, float groundOffset,
 		float bodyWidth, int money, bool melee, bool bomber)
 	{
-		Prefab(name, () => {
+		Engine.AddPrefab(name, () => {
 			var s = Sprite(name, w, h, 0, 0);
 			var go = s.gameObject;
 			go.tag = name;

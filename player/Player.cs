@@ -157,9 +157,7 @@ public static class Player
 		if (name == null) { Console.WriteLine("usage: tap NAME"); return; }
 		var go = Engine.Objects.LastOrDefault(o => o && o.activeInHierarchy && o.name == name && o.GetComponent<tk2dUIItem>() != null);
 		if (go == null) { Console.WriteLine("no button named " + name + " on screen"); return; }
-		var box = go.GetComponent<BoxCollider>();
-		if (box != null && !box.enabled) { Console.WriteLine(name + " is disabled"); return; }
-		go.GetComponent<tk2dUIItem>().Click();
+		if (!go.GetComponent<tk2dUIItem>().Click()) { Console.WriteLine(name + " is disabled"); return; }
 		Step();
 	}
 
@@ -178,7 +176,7 @@ public static class Player
 	{
 		var sb = new StringBuilder();
 		sb.Append("scene " + Engine.Scene + "\n");
-		foreach (var go in Engine.Objects.ToList())
+		foreach (var go in Engine.Objects)
 		{
 			if (!go || !go.activeInHierarchy) continue;
 			var item = go.GetComponent<tk2dUIItem>();

@@ -32,7 +32,6 @@ namespace Holoville.HOTween
 		public void Append(Tweener tween)
 		{
 			HOTween.Detach(tween);
-			tween.inSequence = true;
 			tweens.Add(tween);
 		}
 
@@ -46,11 +45,20 @@ namespace Holoville.HOTween
 			return tweens.Exists(t => t.target == target);
 		}
 
+		private float total
+		{
+			get
+			{
+				float sum = 0;
+				foreach(Tweener tween in tweens) sum += tween.span;
+				return sum;
+			}
+		}
+
 		// Advances by dt; true once every loop has played.
 		internal bool Advance(float dt)
 		{
-			float total = 0;
-			foreach(Tweener tween in tweens) total += tween.span;
+			float total = this.total;
 			if(total <= 0)
 			{
 				ApplyAt(0, 0);
@@ -72,8 +80,6 @@ namespace Holoville.HOTween
 		// start (latest first), then the ones reached, in order. Odd loops of a Yoyo sequence run backwards.
 		private void ApplyAt(int loopIndex, float time)
 		{
-			float total = 0;
-			foreach(Tweener tween in tweens) total += tween.span;
 			bool backward = parms.loopType == LoopType.Yoyo && loopIndex % 2 == 1;
 			float pos = backward ? total - time : time;
 			float[] local = new float[tweens.Count];

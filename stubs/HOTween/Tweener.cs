@@ -19,7 +19,6 @@ namespace Holoville.HOTween
 		internal readonly object target;
 		internal readonly float duration;
 		internal readonly TweenParms parms;
-		internal bool inSequence;
 		private readonly List<Channel> channels = new List<Channel>();
 		private float elapsed;
 		private bool started;

@@ -124,25 +124,7 @@ namespace UnityEngine
 
 	public class MeshFilter : Component
 	{
-		[SerializeField] Mesh shared;
-		Mesh own;
-
-		public Mesh sharedMesh { get { return shared; } set { shared = value; } }
-
-		public Mesh mesh
-		{
-			get
-			{
-				if (own is null || !ReferenceEquals(own, shared))
-				{
-					own = new Mesh();
-					if (!(shared is null)) { own.bounds = shared.bounds; own.name = shared.name; }
-					shared = own;
-				}
-				return own;
-			}
-			set { shared = own = value; }
-		}
+		public Mesh sharedMesh;
 	}
 
 	public class BoxCollider : Component

@@ -49,15 +49,13 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		static string dataPath = DefaultDataPath();
-
 		public static bool isPlaying { get; set; } = true;
 		public static bool isEditor { get; set; }
 		public static bool isWebPlayer { get; set; }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isLoadingLevel { get { return Engine.loads.Count > 0 || Engine.loading; } }
-		public static string persistentDataPath { get { return dataPath; } set { dataPath = value; } }
+		public static string persistentDataPath { get; set; } = DefaultDataPath();
 
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 		public static void LoadLevel(string name) { Engine.QueueLoad(name, true); }

@@ -27,7 +27,6 @@ public class tk2dBaseSprite : MonoBehaviour
 	private void UpdateMesh(Bounds bounds)
 	{
 		MeshFilter filter = GetComponent<MeshFilter>();
-		if(filter == null) filter = gameObject.AddComponent<MeshFilter>();
 		if(mesh == null || filter.sharedMesh != mesh)
 		{
 			mesh = new Mesh();
