@@ -201,7 +201,7 @@ public static class Player
 		return sb.ToString();
 	}
 
-	static string Alpha(float a) { return string.Format(CultureInfo.InvariantCulture, " opacity {0:0.##}", a); }
+	static string Alpha(float a) { return string.Format(CultureInfo.InvariantCulture, " opacity {0:0.##}", Mathf.Clamp(a, 0f, 1f)); }
 
 	// a button's label is shown on the button's line
 	static bool IsLabel(GameObject go)

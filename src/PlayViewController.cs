@@ -315,8 +315,8 @@ public class PlayViewController : MonoBehaviour {
 	
 	private void AddCombo(){
 		Util2.Unschedule(RemoveCombo);
-		// The combo resets 1.5 s after the last blended enemy. Each new entry starts another reset
-		// timer.
+		// The combo resets 1.5 s after the last blended enemy: ScheduleOnce replaces the earlier
+		// reset timer.
 		Util2.ScheduleOnce(ResetCombo, 1.5f);
 		comboTotal += 1;
 		

@@ -97,16 +97,16 @@ public class RelativePosition : MonoBehaviour
     #endregion
     
     /// <summary>
-    /// Inverse of UpdateTransform. With a 1000-wide screen and StagePercentage, a world x of 250
+    /// Inverse of UpdateTransform. With a 1000-wide screen and StagePercentage, a local x of 250
     /// gives x = 25.
     /// </summary>
     private void AdjustXAndY(){
         if(anchor == Anchor.StagePercentage){
-            x = (transform.position.x-anchoredPosition.x)/screenWidth*100.0f;
-            y = (transform.position.y-anchoredPosition.y)/screenHeight*100.0f;
+            x = (transform.localPosition.x-anchoredPosition.x)/screenWidth*100.0f;
+            y = (transform.localPosition.y-anchoredPosition.y)/screenHeight*100.0f;
         }else{
-            x = transform.position.x-anchoredPosition.x;
-            y = transform.position.y-anchoredPosition.y;
+            x = transform.localPosition.x-anchoredPosition.x;
+            y = transform.localPosition.y-anchoredPosition.y;
         }
     }
     

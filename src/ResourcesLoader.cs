@@ -33,7 +33,10 @@ public class ResourcesLoader : MonoBehaviour
                 clone.SetActive(false);
             }
             foreach(string path in pathList){
-                GameObject clone = (GameObject)Instantiate(Resources.Load(path));
+                // Only prefabs are copied; other or missing resources were loaded above.
+                GameObject prefab = Resources.Load(path) as GameObject;
+                if(prefab == null) continue;
+                GameObject clone = (GameObject)Instantiate(prefab);
                 clone.transform.parent = deadResources.transform;
                 clone.SetActive(false);
             }

@@ -154,6 +154,7 @@ public class ScrollingItems : MonoBehaviour
                 dx *= (float)Math.Pow(0.7, 60F*dt);
                 if(Math.Abs(dx)<70){
                     dx = 0;
+                    targetItem = itemNum;
                     MoveToItem(itemNum, true, 0.8F);
                 }
             }
@@ -175,7 +176,8 @@ public class ScrollingItems : MonoBehaviour
                     if(Math.Abs(Math.Round(itemNumberDecimal)-itemNumberDecimal)<0.25F){
                         dur = 0.6F;
                     }
-                    MoveToItem((int)Math.Round(itemNumberDecimal), true, dur);
+                    targetItem = (int)Math.Round(itemNumberDecimal);
+                    MoveToItem(targetItem, true, dur);
                 }
             }
         }
@@ -200,8 +202,7 @@ public class ScrollingItems : MonoBehaviour
         if(itemIndicatorVisible == false) return;
         theScrollBar.name = "ScrollBar - Visible";
         HOTween.Kill("FadeScrollBar");
-        // Color alpha is 0 to 1, so 180 is clamped to fully opaque.
-        theScrollBar.color = new Color(theScrollBar.color.r,theScrollBar.color.g,theScrollBar.color.b,180);
+        theScrollBar.color = new Color(theScrollBar.color.r,theScrollBar.color.g,theScrollBar.color.b,1);
     }
     
     private void FadeScrollBar()
@@ -229,7 +230,7 @@ public class ScrollingItems : MonoBehaviour
         float outerWidth = Galrovio.Util2.screenWidth-2;
         // Bar length is proportional to the visible share of the content; it shrinks linearly over
         // a 70-unit overscroll at either end.
-        float ratio = Galrovio.Util2.screenWidth / contentSize.x;
+        float ratio = contentSize.x > 0 ? Galrovio.Util2.screenWidth / contentSize.x : 1;
         float width = outerWidth*ratio/theScrollBar.transform.localScale.x;
         var margin = 70;
         
@@ -256,7 +257,7 @@ public class ScrollingItems : MonoBehaviour
         float barWidth = theScrollBar.dimensions.x*theScrollBar.scale.x;
         var minX = extraPaddingX+barWidth/2;
         var maxX = Galrovio.Util2.screenWidth-extraPaddingX-barWidth/2;
-        var ratioX = -gameObject.transform.position.x/contentSize.x;
+        var ratioX = contentSize.x > 0 ? -gameObject.transform.position.x/contentSize.x : 0;
         var newX = (maxX-minX)*ratioX + minX;
         newX = Math.Max(minX, newX);
         newX = Math.Min(maxX, newX);
@@ -555,7 +556,7 @@ public class ScrollingItems : MonoBehaviour
             }else{
                 MoveToItem(itemNum, true, 0.9F);
             }
-        }else if(scrollType!=ScrollType.NaturalAcceleration && itemNumberDecimal>=0&&itemNumberDecimal<=itemArray.Count-1){
+        }else if((scrollType!=ScrollType.NaturalAcceleration || dx==0) && itemNumberDecimal>=0&&itemNumberDecimal<=itemArray.Count-1){
             dx = 0;
             if(scrollType==ScrollType.TweenWithBounceBack){
                 MoveToItem(targetItem, true, 0.85F);
@@ -567,7 +568,7 @@ public class ScrollingItems : MonoBehaviour
             }
         }else if(scrollType==ScrollType.NaturalAcceleration){
             // Natural mode keeps its momentum and corrects only when it is moving away from the
-            // current item.
+            // current item; without momentum it moves to the target like the paged types above.
             if(targetItem==itemNum){
                 if((itemNumberDecimal>itemNum && dx<=0)||(itemNumberDecimal<itemNum && dx>=0)){
                     dx = 0;

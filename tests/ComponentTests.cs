@@ -82,6 +82,19 @@ public class ComponentTests : GameTest
 		At(all[4].gameObject, 1100, 600);
 		Assert.Equal(-36, all[4].x, 2);
 		Assert.Equal(-40, all[4].y, 2);
+		// under a parent away from the origin x and y are local, so the object stays put
+		var parent = new GameObject("Parent");
+		parent.transform.position = new Vector3(100, 50, 0);
+		var child = Off("Child");
+		child.transform.parent = parent.transform;
+		child.transform.localPosition = new Vector3(42, 60, 0);
+		var inParent = child.AddComponent<RelativePosition>();
+		inParent.anchor = RA.LowerLeft;
+		child.SetActive(true);
+		Engine.Frame(1 / 60f);
+		Engine.Frame(1 / 60f);
+		At(child, 142, 110);
+		Assert.Equal(42, inParent.x, 2);
 	}
 
 	[Fact]
@@ -202,7 +215,7 @@ public class ComponentTests : GameTest
 			r.instantiateOnAwake = instantiate;
 			r.destroyAfterLoad = destroy;
 			r.prefabList.Add((GameObject)Resources.Load("GodFist"));
-			r.pathList.Add("LoadingScreen");
+			r.pathList.AddRange(new[] { "impact_cow_01", "NoSuchPath", "LoadingScreen" });
 			go.SetActive(true);
 			return Find("Dead Resources");
 		};
@@ -393,6 +406,9 @@ public class ComponentTests : GameTest
 		var bar = (tk2dSlicedSprite)Get(view, "theScrollBar");
 		Assert.Equal("ScrollBar - Visible", bar.name);
 		Assert.Equal(1, bar.color.a);
+		for (int i = 0; i < 240 && bar.name != "ScrollBar - Fading"; i++) Engine.Frame(1 / 60f);
+		Frames(0.075f);
+		Assert.InRange(bar.color.a, 0.2f, 0.8f);
 		settle(view);
 		// ScrollView coasts on and stops between items; its bar, never shorter than high, fades out
 		float x = view.transform.position.x;
@@ -415,5 +431,14 @@ public class ComponentTests : GameTest
 		x = natural.transform.position.x;
 		Assert.InRange(x, -900, -500);
 		Assert.Equal(0, x % 100, 2);
+		// at rest a tap leaves it where it stopped, and it turns a page as the paged types do
+		natural.gameObject.SetActive(true);
+		Player.Run("touch 300 160");
+		Player.Run("release");
+		Frames(1);
+		At(natural.gameObject, x, 0);
+		natural.PrevItem();
+		Frames(1);
+		At(natural.gameObject, x + 100, 0);
 	}
 }

@@ -61,10 +61,10 @@ namespace UnityEngine
 
 		public Color(float r, float g, float b, float a)
 		{
-			this.r = Mathf.Clamp(r, 0f, 1f);
-			this.g = Mathf.Clamp(g, 0f, 1f);
-			this.b = Mathf.Clamp(b, 0f, 1f);
-			this.a = Mathf.Clamp(a, 0f, 1f);
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
 		}
 
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
