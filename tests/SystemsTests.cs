@@ -47,9 +47,10 @@ public class SystemsTests : GameTest
 		Assert.All(played, s => Assert.True(s.isPlaying && s.transform.parent.name == "Audio Map"));
 		Assert.False(SoundSystem.PlayEffect(clip).isPlaying);
 		Assert.True(SoundSystem.PlayEffect(clip, importantSound: true).isPlaying);
+		Assert.True(SoundSystem.PlaySoundTrack(clip, 1, 1, 1, 0).isPlaying);
 		Frames(1.1f);
 		Assert.All(played, s => Assert.True(s == null));
-		Assert.Equal(0, Playing);
+		Assert.Equal(1, Playing);
 		// 2 s × 3 loops / pitch 2 − 0.5 s = 2.5 s
 		var looped = SoundSystem.PlayEffect(Clip(2), 0.5f, 3, 0.5f, 2);
 		Assert.True(looped.loop && looped.time == 0.5f && looped.volume == 0.5f && looped.pitch == 2);

@@ -36,6 +36,8 @@ public class UtilTests : GameTest
 		box.center = new Vector3(2, 4, 0);
 		box.size = new Vector3(6, 8, 1);
 		Assert.Equal(new Rect(9, 20, 6, 8), Util2.GetBoxColliderRect(box));
+		box.transform.localScale = new Vector3(2, 2, 1);
+		Assert.Equal(new Rect(8, 20, 12, 16), Util2.GetBoxColliderRect(box));
 	}
 
 	[Fact]
@@ -75,6 +77,8 @@ public class UtilTests : GameTest
 
 	static GameObject Sliced() { return new GameObject("State").AddComponent<tk2dSlicedSprite>().gameObject; }
 
+	static GameObject Plain() { return new GameObject("State").AddComponent<tk2dSprite>().gameObject; }
+
 	[Fact]
 	public void VisibilityOpacityBrightnessAndColour()
 	{
@@ -91,7 +95,7 @@ public class UtilTests : GameTest
 		Assert.True(!t.GetVisible() && t.GetOpacity() == 0);
 		var ud = new GameObject("UD").AddComponent<tk2dUIUpDownButton>();
 		var tg = new GameObject("TG").AddComponent<tk2dUIToggleButton>();
-		GameObject[] states = { ud.upStateGO = Sliced(), ud.downStateGO = Sliced(), tg.onStateGO = Sliced(), tg.offStateGO = Sliced() };
+		GameObject[] states = { ud.upStateGO = Plain(), ud.downStateGO = Sliced(), tg.onStateGO = Plain(), tg.offStateGO = Sliced() };
 		Action<Color> all = c => Assert.All(states, g => Assert.Equal(c, g.baseSprite().color));
 		ud.SetOpacity(0.4f);
 		tg.SetOpacity(0.4f);

@@ -174,20 +174,19 @@ namespace Galrovio
         }
 
         /// <summary>
-        /// Reads the up state as a sliced sprite, whereas SetOpacity writes through baseSprite. If
-        /// the up state is not a tk2dSlicedSprite, this throws.
+        /// Reads the up state, which SetOpacity writes together with the down state.
         /// </summary>
         public static float GetOpacity(this tk2dUIUpDownButton obj)
         {
-            return obj.upStateGO.slicedSprite().color.a;
+            return obj.upStateGO.baseSprite().color.a;
         }
 
         /// <summary>
-        /// Like the up/down overload, this reads only the on state, and only as a sliced sprite.
+        /// Like the up/down overload, this reads only the on state.
         /// </summary>
         public static float GetOpacity(this tk2dUIToggleButton obj)
         {
-            return obj.onStateGO.slicedSprite().color.a;
+            return obj.onStateGO.baseSprite().color.a;
         }
 
         /// <summary>

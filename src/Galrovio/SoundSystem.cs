@@ -159,8 +159,8 @@ namespace Galrovio
 			}
 
 			// The "endless" loop count keeps PlayEffect from scheduling its own destroy; the track
-			// lives until replaced.
-			soundTrackDict[trackNum] = PlayEffect(clip, startVolume, 4294967294u, offsetSec, 1, 0, false);
+			// lives until replaced. Music is important, so the effect cap never silences it.
+			soundTrackDict[trackNum] = PlayEffect(clip, startVolume, 4294967294u, offsetSec, 1, 0, true);
 			// Music ignores the listener volume so the sound mute and sound volume do not affect
 			// it; its level comes from VolumeControl.
 			soundTrackDict[trackNum].ignoreListenerVolume = true;
@@ -214,10 +214,11 @@ namespace Galrovio
 				if(importantSound == false)
 				{
 					// Over the cap, a stopped throwaway source is returned so callers always get a
-					// non-null AudioSource.
+					// non-null AudioSource; its object is removed at the end of the frame.
 					GameObject tempGo = new GameObject();
 					AudioSource tempAudio = tempGo.AddComponent<AudioSource>();
 					tempAudio.Stop();
+					Destroy(tempGo);
 					return tempAudio;
 				}
 			}

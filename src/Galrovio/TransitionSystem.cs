@@ -76,9 +76,9 @@ namespace Galrovio
 						faderDelegate();
 
 					}
-					catch
+					catch(System.Exception e)
 					{
-						Debug.Log("Fader Delegate Error");
+						Debug.Log("Fader Delegate Error: " + e);
 					}
 
 				}

@@ -189,12 +189,13 @@ namespace Galrovio
         }
 
         public static Rect GetBoxColliderRect(BoxCollider box) {
-            // The centre in world space, while the size stays unscaled local size. A scaled or
-            // rotated transform gives a wrong Rect.
+            // The centre in world space, and the size scaled by the world scale. A rotated
+            // transform gives a wrong Rect.
             var colliderPosition = box.transform.TransformPoint(box.center);
-            var colliderPosition2D = new Vector2(colliderPosition.x - box.size.x / 2, colliderPosition.y - box.size.y / 2);
+            var colliderSize = Vector3.Scale(box.size, box.transform.lossyScale);
+            var colliderPosition2D = new Vector2(colliderPosition.x - colliderSize.x / 2, colliderPosition.y - colliderSize.y / 2);
             
-            return new Rect(colliderPosition2D.x, colliderPosition2D.y, box.size.x, box.size.y);
+            return new Rect(colliderPosition2D.x, colliderPosition2D.y, colliderSize.x, colliderSize.y);
         }
         
         public static float SpriteWidth(MonoBehaviour obj) {

@@ -49,7 +49,7 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return local; } set { local = value; } }
 		public Vector3 localScale { get { return scale; } set { scale = value; } }
 
-		internal Vector3 lossyScale
+		public Vector3 lossyScale
 		{
 			get { return parentRaw is null ? scale : Vector3.Scale(parentRaw.lossyScale, scale); }
 		}
