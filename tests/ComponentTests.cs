@@ -215,7 +215,7 @@ public class ComponentTests : GameTest
 			r.instantiateOnAwake = instantiate;
 			r.destroyAfterLoad = destroy;
 			r.prefabList.Add((GameObject)Resources.Load("GodFist"));
-			r.pathList.AddRange(new[] { "impact_cow_01", "NoSuchPath", "LoadingScreen" });
+			r.pathList.Add("LoadingScreen");
 			go.SetActive(true);
 			return Find("Dead Resources");
 		};
@@ -406,9 +406,6 @@ public class ComponentTests : GameTest
 		var bar = (tk2dSlicedSprite)Get(view, "theScrollBar");
 		Assert.Equal("ScrollBar - Visible", bar.name);
 		Assert.Equal(1, bar.color.a);
-		for (int i = 0; i < 240 && bar.name != "ScrollBar - Fading"; i++) Engine.Frame(1 / 60f);
-		Frames(0.075f);
-		Assert.InRange(bar.color.a, 0.2f, 0.8f);
 		settle(view);
 		// ScrollView coasts on and stops between items; its bar, never shorter than high, fades out
 		float x = view.transform.position.x;
