@@ -75,9 +75,7 @@ public class UtilTests : GameTest
 		new List<int>().Shuffle();
 	}
 
-	static GameObject Sliced() { return new GameObject("State").AddComponent<tk2dSlicedSprite>().gameObject; }
-
-	static GameObject Plain() { return new GameObject("State").AddComponent<tk2dSprite>().gameObject; }
+	static GameObject State<T>() where T : tk2dBaseSprite { return new GameObject("State").AddComponent<T>().gameObject; }
 
 	[Fact]
 	public void VisibilityOpacityBrightnessAndColour()
@@ -95,7 +93,7 @@ public class UtilTests : GameTest
 		Assert.True(!t.GetVisible() && t.GetOpacity() == 0);
 		var ud = new GameObject("UD").AddComponent<tk2dUIUpDownButton>();
 		var tg = new GameObject("TG").AddComponent<tk2dUIToggleButton>();
-		GameObject[] states = { ud.upStateGO = Plain(), ud.downStateGO = Sliced(), tg.onStateGO = Plain(), tg.offStateGO = Sliced() };
+		GameObject[] states = { ud.upStateGO = State<tk2dSprite>(), ud.downStateGO = State<tk2dSlicedSprite>(), tg.onStateGO = State<tk2dSprite>(), tg.offStateGO = State<tk2dSlicedSprite>() };
 		Action<Color> all = c => Assert.All(states, g => Assert.Equal(c, g.baseSprite().color));
 		ud.SetOpacity(0.4f);
 		tg.SetOpacity(0.4f);
