@@ -84,7 +84,7 @@ public class BonusOverlay : MonoBehaviour {
 			Galrovio.SoundSystem.PlayEffect(Resources.Load("cheer") as AudioClip,1, 1, 0, 1, 0, false);
 		}, .433f);
 		
-		Galrovio.Util2.Schedule(PlayBloop, 0.0625f * 2f/3f, 1, 4294967294, false, true);
+		Galrovio.Util2.Schedule(PlayBloop, 0.0625f * 2f/3f, 1, Galrovio.GalrovioConstants.kRepeatForever, false, true);
 		
 	}
 	

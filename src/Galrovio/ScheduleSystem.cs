@@ -90,11 +90,7 @@ namespace Galrovio
 			}
 		}
 
-		/// <summary>
-		/// The default repeat value 4294967294 is used across these helpers as "repeat without
-		/// end".
-		/// </summary>
-		public static void Schedule(Action selector, float interval = 0, float delay = 0, uint repeat = 4294967294u, bool isRealTime = false, bool deleteOnLevelChange = true)
+		public static void Schedule(Action selector, float interval = 0, float delay = 0, uint repeat = GalrovioConstants.kRepeatForever, bool isRealTime = false, bool deleteOnLevelChange = true)
 		{
 			Init();
 			ScheduleSelector(selector, interval, delay, repeat, true, isRealTime, deleteOnLevelChange);
@@ -122,7 +118,7 @@ namespace Galrovio
 		public static void ScheduleForDuration(Action selector, float duration, float interval = 0, bool isRealTime = false, bool deleteOnLevelChange = true)
 		{
 			Init();
-			Schedule(selector, interval, 0, 4294967294u, isRealTime, deleteOnLevelChange);
+			Schedule(selector, interval, 0, GalrovioConstants.kRepeatForever, isRealTime, deleteOnLevelChange);
 			ScheduleOnce(() => {
 				Unschedule(selector);
 			}, duration, isRealTime, deleteOnLevelChange);

@@ -160,7 +160,7 @@ namespace Galrovio
 
 			// The "endless" loop count keeps PlayEffect from scheduling its own destroy; the track
 			// lives until replaced. Music is important, so the effect cap never silences it.
-			soundTrackDict[trackNum] = PlayEffect(clip, startVolume, 4294967294u, offsetSec, 1, 0, true);
+			soundTrackDict[trackNum] = PlayEffect(clip, startVolume, GalrovioConstants.kRepeatForever, offsetSec, 1, 0, true);
 			// Music ignores the listener volume so the sound mute and sound volume do not affect
 			// it; its level comes from VolumeControl.
 			soundTrackDict[trackNum].ignoreListenerVolume = true;
@@ -240,7 +240,7 @@ namespace Galrovio
 			// Offset is applied after Play so playback starts partway into the clip.
 			audio.time = offsetSec;
 			
-			if(loopNum != 4294967294u)
+			if(loopNum != GalrovioConstants.kRepeatForever)
 			{
 				// Lifetime is the clip length times loops, divided by pitch, minus the offset;
 				// e.g. a 2 s clip, 3 loops, pitch 2, offset 0.5 gives 2.5 s.

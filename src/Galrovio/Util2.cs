@@ -223,10 +223,7 @@ namespace Galrovio
             return ScheduleSystem.ContainsSelector(selector);
         }
 
-        /// <summary>
-        /// The default repeat of 4294967294 is one below uint.MaxValue.
-        /// </summary>
-        public static void Schedule(Action selector, float interval = 0f, float delay = 0f, uint repeat = 4294967294U, bool isRealTime = false, bool deleteOnLevelChange = true)
+        public static void Schedule(Action selector, float interval = 0f, float delay = 0f, uint repeat = GalrovioConstants.kRepeatForever, bool isRealTime = false, bool deleteOnLevelChange = true)
         {
             ScheduleSystem.Schedule(selector, interval, delay, repeat, isRealTime, deleteOnLevelChange);
         }
