@@ -138,7 +138,7 @@ public class AbilityOverlay : MonoBehaviour {
         }
 
         // Wider screens allow 3 abilities at once instead of 2.
-        if (Util2.screenWidthRatio >= 1.775f)
+        if (Util2.screenWidthRatio >= Util2.iPhone5WidthRatio)
         {
             maxAbilities = 3;
         }

@@ -50,7 +50,7 @@ public class BloodParticle : Particle
 			}
 		}
 		
-		if (transform.position.y > 197) {
+		if (transform.position.y > Constants.blenderHeight) {
 			blenderAbove = true;
 		} else {
 			if (blenderAbove) {
@@ -92,7 +92,7 @@ public class BloodParticle : Particle
 			// Inside the blender, a particle below 85 is snapped to the floor at 78 and marked
 			// dead.
 			if (transform.position.y < 85) {
-				transform.position = new Vector3(transform.position.x, 78, transform.position.z);
+				transform.position = new Vector3(transform.position.x, Constants.killHeight, transform.position.z);
 				dead = true;
 			}
 		} else {
@@ -105,7 +105,7 @@ public class BloodParticle : Particle
 			float height = topLeft.y - transform.position.y;
 		
 			if (distToFace + (width/3) > height * (1/slope)) {
-				if(transform.position.y < 197) {
+				if(transform.position.y < Constants.blenderHeight) {
 					transform.position = new Vector3(-(height /slope - topLeft.x) + (width/3), transform.position.y, transform.position.z);
 					if (dx < 0) {
 						dx = dx * -0.4f;

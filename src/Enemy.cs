@@ -65,9 +65,9 @@ public class Enemy : MonoBehaviour
 			}
 			// Fires only on the first frame of reaching the line. The attacking flag blocks
 			// repeats, and enemies that are falling or gusted pass through.
-			if (transform.position.x < 84 + attackRange && falling == false && isGusted == false && attacking == false)
+			if (transform.position.x < Constants.attackWallX + attackRange && falling == false && isGusted == false && attacking == false)
 			{
-				transform.position = new Vector3(84 + attackRange, transform.position.y, transform.position.z);
+				transform.position = new Vector3(Constants.attackWallX + attackRange, transform.position.y, transform.position.z);
 				dx = 0;
 				
 				attacking = true;
@@ -105,7 +105,7 @@ public class Enemy : MonoBehaviour
 			}
 		}
 		//Blender Interracations
-		if (transform.position.y > 197) {
+		if (transform.position.y > Constants.blenderHeight) {
 			blenderAbove = true;
 		} else {
 			if (blenderAbove) {
@@ -146,8 +146,8 @@ public class Enemy : MonoBehaviour
 			}
 			
 			// The dead check keeps KillMe from running on every later frame.
-			if (transform.position.y < 78 && !dead)	{
-				transform.position = new Vector3(transform.position.x, 78, transform.position.z);
+			if (transform.position.y < Constants.killHeight && !dead)	{
+				transform.position = new Vector3(transform.position.x, Constants.killHeight, transform.position.z);
 				
 				theViewController.KillMe(gameObject, true, false);
 			}
@@ -165,7 +165,7 @@ public class Enemy : MonoBehaviour
 				if (distToFace + (bodyWidth/3) > height * (1/slope)) {
 					// Below the rim the enemy is pushed right of the wall. Above it, thrown
 					// enemies can pass over the top.
-					if(transform.position.y < 197) {
+					if(transform.position.y < Constants.blenderHeight) {
 						transform.position = new Vector3(-(height /slope - topLeft.x) + (bodyWidth/3), transform.position.y, transform.position.z);
 						if (dx < 0) {
 							isBouncingOffBlenderWall = true;
@@ -184,9 +184,9 @@ public class Enemy : MonoBehaviour
 		} else {
 			groundOffsetTemp = groundOffset;
 		}
-		if (transform.position.x > 84 && falling && dy < 0 && !blenderInside) {
-			if (transform.position.y < groundOffsetTemp + 30 && !dead)  {
-				transform.position = new Vector3(transform.position.x, groundOffsetTemp + 30, transform.position.z);
+		if (transform.position.x > Constants.attackWallX && falling && dy < 0 && !blenderInside) {
+			if (transform.position.y < groundOffsetTemp + Constants.groundLevel && !dead)  {
+				transform.position = new Vector3(transform.position.x, groundOffsetTemp + Constants.groundLevel, transform.position.z);
 				dy = 0;
 				
 				theViewController.KillMe(gameObject, false, true);

@@ -25,7 +25,7 @@ public class GameOverScene : MonoBehaviour
             Util2.ScheduleOnce(() =>
             {
                 Upsight.sendContentRequest("death_screen", true, true, null);
-            }, 0.3f, false, true);
+            }, Constants.chartBoostDelay, false, true);
         }
     }
 

@@ -6,7 +6,7 @@ public class InstructionOverlay : MonoBehaviour {
 	
 	void Start () {
 		
-		if (Galrovio.Util2.screenWidthRatio < 1.5f) {
+		if (Galrovio.Util2.screenWidthRatio < Galrovio.Util2.iPhone4WidthRatio) {
 			goalText.text = "Kill all stick figures to win!";
 		} else {
 			goalText.text = "Wipe out all stick figures to win!";

@@ -33,7 +33,7 @@ public class MenuViewController : MonoBehaviour
         
         if (GameManager.SharedManager().startNewMusic)
         {
-            SoundSystem.PlaySoundTrack((AudioClip)Resources.Load("MenuLoop_Blender_01"), 1, 0.7f, 0.7f, 0, 0, 0);
+            SoundSystem.PlaySoundTrack((AudioClip)Resources.Load("MenuLoop_Blender_01"), 1, Constants.musicHigh, Constants.musicHigh, 0, 0, 0);
             GameManager.SharedManager().startNewMusic = false;
         }
         
@@ -46,7 +46,7 @@ public class MenuViewController : MonoBehaviour
             Util2.ScheduleOnce(() =>
             {
                 Upsight.sendContentRequest("menu_screen", true, true, null);
-            }, 0.3f, false, true);
+            }, Constants.chartBoostDelay, false, true);
         }
         PlayerPrefs.SetInt("notFirstLoad", 1);
         PlayerPrefs.Save();
@@ -56,10 +56,10 @@ public class MenuViewController : MonoBehaviour
     {
         // The title is fitted only on screens narrower than 16:9 (1.775). Example: at ratio 1.5
         // the scale is about 0.95 and x about 162; at 1.775 it is 1 and 169.
-        if (Util2.screenWidthRatio <= 1.775f)
+        if (Util2.screenWidthRatio <= Util2.iPhone5WidthRatio)
         {
-            float tf_shrinkScale = 1 - 2.072f * Mathf.Pow(1f - Util2.screenWidthRatio / 1.775f, 2);
-            float tf_moveXPose = 169 - 1890 * Mathf.Pow(1f - Util2.screenWidthRatio / 1.775f, 3);
+            float tf_shrinkScale = 1 - 2.072f * Mathf.Pow(1f - Util2.screenWidthRatio / Util2.iPhone5WidthRatio, 2);
+            float tf_moveXPose = 169 - 1890 * Mathf.Pow(1f - Util2.screenWidthRatio / Util2.iPhone5WidthRatio, 3);
 
             theTitle.transform.localScale = new Vector3(tf_shrinkScale, tf_shrinkScale, 1);
             theTitle.transform.position = new Vector3(tf_moveXPose, theTitle.GetY(), theTitle.GetZ());

@@ -25,10 +25,10 @@ public class OptionViewController : MonoBehaviour
     {
         // The fit here starts only below ratio 1.5, not 1.775 as in the menu. Example: at 1.5 the
         // scale is about 0.95 and x about 103.4.
-        if (Util2.screenWidthRatio <= 1.5f)
+        if (Util2.screenWidthRatio <= Util2.iPhone4WidthRatio)
         {
-            float tf_shrinkScale = 1 - 2.072f * Mathf.Pow(1f - Util2.screenWidthRatio / 1.775f, 2);
-            float tf_moveXPose = 105.3742f - 540 * Mathf.Pow(1f - Util2.screenWidthRatio / 1.775f, 3);
+            float tf_shrinkScale = 1 - 2.072f * Mathf.Pow(1f - Util2.screenWidthRatio / Util2.iPhone5WidthRatio, 2);
+            float tf_moveXPose = 105.3742f - 540 * Mathf.Pow(1f - Util2.screenWidthRatio / Util2.iPhone5WidthRatio, 3);
 
             theTitle.transform.localScale = new Vector3(tf_shrinkScale, tf_shrinkScale, 1);
             theTitle.transform.position = new Vector3(tf_moveXPose, theTitle.GetY(), theTitle.GetZ());

@@ -369,7 +369,7 @@ public class PlayViewController : MonoBehaviour {
 		
 		winSequenceActivated = true;
 		
-		SoundSystem.FadeSoundTrack(1, fanSlowVar, 1);
+		SoundSystem.FadeSoundTrack(1, Constants.musicLow, 1);
 		
 		theBlenderBloodBottom.SetActive(false);
 		theBlenderBloodTop.SetActive(false);
@@ -434,10 +434,10 @@ public class PlayViewController : MonoBehaviour {
 		if(GameManager.SharedManager().startNewMusic){
 			// The new soundtrack starts after a short delay and only once per flag, which
 			// startNewMusic guards.
-			Util2.ScheduleOnce(() => {SoundSystem.PlaySoundTrack((AudioClip) Resources.Load("Hard Rock 3"), 1, 0.7f, 0.7f);}, 0.95f);
+			Util2.ScheduleOnce(() => {SoundSystem.PlaySoundTrack((AudioClip) Resources.Load("Hard Rock 3"), 1, Constants.musicHigh, Constants.musicHigh);}, 0.95f);
 			GameManager.SharedManager().startNewMusic = false;
 		}else{
-			SoundSystem.FadeSoundTrack(1, 0.7f, fanSlowVar);
+			SoundSystem.FadeSoundTrack(1, Constants.musicHigh, 0.3f);
 		}
 		
 		enemySpawned = 0;
@@ -454,16 +454,16 @@ public class PlayViewController : MonoBehaviour {
 			Util2.ScheduleOnce(TutorialDrop2, 3.2f);
 			
 			if(GameManager.SharedManager().startNewMusic){
-				Util2.ScheduleOnce(() => {SoundSystem.PlaySoundTrack((AudioClip) Resources.Load("Hard Rock 3"), 1, 0.7f, 0.7f);}, 0.9f);
+				Util2.ScheduleOnce(() => {SoundSystem.PlaySoundTrack((AudioClip) Resources.Load("Hard Rock 3"), 1, Constants.musicHigh, Constants.musicHigh);}, 0.9f);
 				GameManager.SharedManager().startNewMusic = false;
 			}
 		}
 		else if(GameManager.SharedManager().startNewMusic){
-			Util2.ScheduleOnce(() => {SoundSystem.PlaySoundTrack((AudioClip) Resources.Load("Hard Rock 3"), 1, 0.7f, 0.7f);}, 0.95f);
+			Util2.ScheduleOnce(() => {SoundSystem.PlaySoundTrack((AudioClip) Resources.Load("Hard Rock 3"), 1, Constants.musicHigh, Constants.musicHigh);}, 0.95f);
 			GameManager.SharedManager().startNewMusic = false;
 		}
 		else{
-			SoundSystem.FadeSoundTrack(1, 0.7f, fanSlowVar);
+			SoundSystem.FadeSoundTrack(1, Constants.musicHigh, 0.3f);
 		}
 	}
 	
@@ -861,7 +861,7 @@ public class PlayViewController : MonoBehaviour {
 			Enemy _Enemy = e.GetComponent<Enemy>();
 		
 			if(!_Enemy.falling && !_Enemy.dead && !_Enemy.invincible && !_Enemy.pickedUp && _Enemy.isMelee){
-				if(e.transform.position.x < 84 + _Enemy.attackRange + 5){
+				if(e.transform.position.x < Constants.attackWallX + _Enemy.attackRange + 5){
 					SoundSystem.PlayEffect((AudioClip) Resources.Load("Electricity_zap"),0.75f);
 					KillMe(e.gameObject, false, false);
 				}
@@ -1279,8 +1279,8 @@ public class PlayViewController : MonoBehaviour {
 		if(_Enemy && !_Enemy.blenderInside){
 			// Dragging a held enemy downward into the ground kills it in place with splash damage,
 			// then drops the touch.
-			if(_Enemy.transform.position.y < groundOffsetVar + 30 - 15 && !_Enemy.dead && touchPoint.y - previousPoint.y < 0){
-				_Enemy.transform.position = new Vector3(_Enemy.transform.position.x, groundOffsetVar + 30 - 15, _Enemy.transform.position.z);
+			if(_Enemy.transform.position.y < groundOffsetVar + Constants.groundLevel - 15 && !_Enemy.dead && touchPoint.y - previousPoint.y < 0){
+				_Enemy.transform.position = new Vector3(_Enemy.transform.position.x, groundOffsetVar + Constants.groundLevel - 15, _Enemy.transform.position.z);
 				
 				_Enemy.HandleEnterFrame(0);
 				KillMe(theEnemy, false, true);
@@ -1488,7 +1488,7 @@ public class PlayViewController : MonoBehaviour {
 	
 		var size =  enemy.GetComponent<tk2dSprite>().GetBounds().size;
 		var enemyRadius = Math.Abs(size.x);
-		enemy.transform.position = new Vector3(Util2.screenWidth+enemyRadius, _Enemy.groundOffset + 30, enemyMapZ);
+		enemy.transform.position = new Vector3(Util2.screenWidth+enemyRadius, _Enemy.groundOffset + Constants.groundLevel, enemyMapZ);
 		
 		if(!_Enemy.isMelee){
 			_Enemy.attackRange *= Util2.ScreenWidthDiffMultiplier(Util2.iPhone4LandscapeResolution.x - 95);

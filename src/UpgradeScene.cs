@@ -49,7 +49,7 @@ public class UpgradeScene : MonoBehaviour {
 
         GlobalSystem.GetName<GameObject>("MoneyButton").SetActive(false);
 
-        SoundSystem.FadeSoundTrack(1, 0.30f, 0.3f);
+        SoundSystem.FadeSoundTrack(1, Constants.musicLow, 0.3f);
 
         GameManager.SharedManager().LoadVariables();
 
@@ -511,7 +511,7 @@ public class UpgradeScene : MonoBehaviour {
         }
 
         // This is for newer phone edge cases.
-        if (Util2.screenWidthRatio < 1.5f)
+        if (Util2.screenWidthRatio < Util2.iPhone4WidthRatio)
         {
             // Move $ to the left
             if (priceText.text.Length >= 7)
