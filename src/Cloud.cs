@@ -10,7 +10,7 @@ public class Cloud : MonoBehaviour
 	void Awake ()
 	{
 		// The sprite name stays four-digit only while cloudImageNumber is a single digit.
-		int cloudImageNumber = (int)Math2.IntegerBetween(1, 9);
+		int cloudImageNumber = Math2.IntegerBetween(1, 9);
 		sprite = GetComponent<tk2dSprite>();
 		sprite.SetSprite("Cloud000" + cloudImageNumber);
 	}

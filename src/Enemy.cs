@@ -42,7 +42,7 @@ public class Enemy : MonoBehaviour
 	{
 		theSprite = GetComponent<tk2dSprite>();
 		theAnimator = GetComponent<tk2dSpriteAnimator>();
-		theViewController = (PlayViewController)GameObject.Find("ViewController").GetComponent<PlayViewController>();
+		theViewController = GameObject.Find("ViewController").GetComponent<PlayViewController>();
 		
 		theAnimator.Play(normalAnimationName);
 		

@@ -92,8 +92,8 @@ public class GameManager
 	{
 		savingDisabled = false;
 		
-		theHp = (float)SaveSystem.GetFloat("theHp", -1);
-		theMoney = (float)SaveSystem.GetFloat("theMoney", -1);
+		theHp = SaveSystem.GetFloat("theHp", -1);
+		theMoney = SaveSystem.GetFloat("theMoney", -1);
 		levelNum = SaveSystem.GetInt("levelNum", -1);
 		lastSeenItem = SaveSystem.GetInt("lastSeenItem", -1);
 		
@@ -135,8 +135,8 @@ public class GameManager
 			return;
 		}
 		
-		SaveSystem.SetFloat("theHp", (float)theHp, -1);
-		SaveSystem.SetFloat("theMoney", (float)theMoney, -1);
+		SaveSystem.SetFloat("theHp", theHp, -1);
+		SaveSystem.SetFloat("theMoney", theMoney, -1);
 		SaveSystem.SetInt("levelNum", levelNum, -1);
 		SaveSystem.SetInt("lastSeenItem", lastSeenItem, -1);
 		

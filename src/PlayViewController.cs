@@ -391,7 +391,7 @@ public class PlayViewController : MonoBehaviour {
 		if(healMe){
 			// Refills half of max hp per second until full, then healMe turns off for the rest of
 			// the screen.
-			theHp += (float)(0.5f * maxHp * dt);
+			theHp += 0.5f * maxHp * dt;
 			
 			if(theHp > maxHp){
 				theHp = maxHp;
@@ -528,7 +528,7 @@ public class PlayViewController : MonoBehaviour {
 		else{
 			// Example at level 6: 2 + floor(4^0.7) = 2 + floor(2.64) = 4 enemies per burst at
 			// most.
-			enemyBurstQuantity = 2 + (int) Mathf.FloorToInt(Mathf.Pow(levelNum - 2, 0.7f));
+			enemyBurstQuantity = 2 + Mathf.FloorToInt(Mathf.Pow(levelNum - 2, 0.7f));
 		}
 		
 		enemyBurstPerSecond = 0f;
@@ -593,7 +593,7 @@ public class PlayViewController : MonoBehaviour {
 	private void DisplayHandler(float dt){
 		// Moves the displayed money a quarter of the gap per 1/30 s frame, plus 0.5 each call so
 		// it always finishes. It is clamped so it never overshoots.
-		moneyVar += (float)((theMoney - moneyVar)/4 * 30 * dt + 0.5f);
+		moneyVar += (theMoney - moneyVar)/4 * 30 * dt + 0.5f;
 		
 		if(moneyVar > theMoney){
 			moneyVar = theMoney;
@@ -657,7 +657,7 @@ public class PlayViewController : MonoBehaviour {
 			Util2.ScheduleForDuration(() => {
 					BubbleRandomEnemy();
 					SoundSystem.PlayEffect((AudioClip) Resources.Load("Shotgun"));
-			}, theTime, (float)1/theSpeedMultiplier);
+			}, theTime, 1/theSpeedMultiplier);
 		}
 		else if(theAbility == AbilityType.Fan){
 			SetupFeedbackText("Typhoon Jet!");
@@ -699,7 +699,7 @@ public class PlayViewController : MonoBehaviour {
 			}, theTime);
 			
 			GustRandomEnemy();
-			Util2.ScheduleForDuration(GustRandomEnemy, theTime, (float)1/theSpeedMultiplier);
+			Util2.ScheduleForDuration(GustRandomEnemy, theTime, 1/theSpeedMultiplier);
 		}
 		else if(theAbility == AbilityType.Glue){
 			SetupFeedbackText("Emergency Repair!");
@@ -724,7 +724,7 @@ public class PlayViewController : MonoBehaviour {
 			cooldown = 33f * (1f - 0.10f * (gameManager.abilityCatapultLevel - 1));
 			
 			SetupCatapultShot();
-			Util2.ScheduleForDuration(SetupCatapultShot, theTime, (float)1/theSpeedMultiplier);
+			Util2.ScheduleForDuration(SetupCatapultShot, theTime, 1/theSpeedMultiplier);
 		}
 		else if(theAbility == AbilityType.Fist){
 			var theTime = 3.5f;
@@ -735,7 +735,7 @@ public class PlayViewController : MonoBehaviour {
 			cooldown = 36f * (1f - 0.10f * (gameManager.abilityFistLevel - 1));
 			
 			SetupFist();
-			Util2.ScheduleForDuration(SetupFist, theTime, (float)1/theSpeedMultiplier);
+			Util2.ScheduleForDuration(SetupFist, theTime, 1/theSpeedMultiplier);
 		}
 		else if(theAbility == AbilityType.Doom){
 			SetupFeedbackText("Doom Machine!");
@@ -929,7 +929,7 @@ public class PlayViewController : MonoBehaviour {
 		
 		enemyArray.Add(_Enemy.gameObject);
 		
-		var catapultX = (float)Math2.NumberBetween(94f, Util2.screenWidth);
+		var catapultX = Math2.NumberBetween(94f, Util2.screenWidth);
 		
 		_Enemy.transform.position = new Vector3(catapultX, Util2.screenHeight, enemyMapZ);
 		
@@ -1072,7 +1072,7 @@ public class PlayViewController : MonoBehaviour {
 	private void BubbleAllEnemies(){
 		Util2.ScheduleForDuration(() => {
 			BubbleRandomEnemy();
-		}, 0.5f, (float)0.01f);
+		}, 0.5f, 0.01f);
 	}
 	
 	private void BubbleRandomEnemy(){
@@ -1380,7 +1380,7 @@ public class PlayViewController : MonoBehaviour {
 		
 		// During draining, blenderDrainRatio falls from 1.1 toward 0 and caps the fill level, so
 		// the blood drains down from the top.
-		var interValueModded = (float)Math.Min(interValue, blenderDrainRatio);
+		var interValueModded = Math.Min(interValue, blenderDrainRatio);
 		
 		var blenderBloodTopY = 0.72f + (float)Math.Floor(67 + 120.9f * interValueModded);
 		
@@ -1435,7 +1435,7 @@ public class PlayViewController : MonoBehaviour {
 		
 		// IntegerBetween is taken as inclusive here. enemyUnlockArray always holds at least
 		// EnemyHammer when levelNum is zero or more.
-		var waveTypeIndex = (int)Math2.IntegerBetween(0, enemyUnlockArray.Count - 1);
+		var waveTypeIndex = Math2.IntegerBetween(0, enemyUnlockArray.Count - 1);
 		var waveType = enemyUnlockArray[waveTypeIndex];
 		
 		var timeQuantity = (quantity - 1) * 0.15f;
@@ -1454,7 +1454,7 @@ public class PlayViewController : MonoBehaviour {
 	private void SetupEnemy(EnemyType typeVar = EnemyType.EnemyTypeRandom){		
 		enemySpawned += 1;
 		
-		var randomTypeIndex = (int)Math2.IntegerBetween(0, enemyUnlockArray.Count - 1);
+		var randomTypeIndex = Math2.IntegerBetween(0, enemyUnlockArray.Count - 1);
 		var randomType = enemyUnlockArray[randomTypeIndex];
 		
 		if(typeVar != EnemyType.EnemyTypeRandom){
@@ -1467,7 +1467,7 @@ public class PlayViewController : MonoBehaviour {
 			// the reroll ends.
 			if(Math2.PercentChance(65) || enemyWaveTotal - enemySpawned <= 3){
 				while(randomType == EnemyType.EnemyHammerBig){
-					randomTypeIndex = (int)Math2.IntegerBetween(0, enemyUnlockArray.Count - 1);
+					randomTypeIndex = Math2.IntegerBetween(0, enemyUnlockArray.Count - 1);
 					randomType = enemyUnlockArray[randomTypeIndex];
 				}
 			}

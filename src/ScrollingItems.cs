@@ -405,7 +405,7 @@ public class ScrollingItems : MonoBehaviour
                 changeIn8MilisecondInterval = -0.08F/(float)(firstAvailableTime.Subtract(DateTime.Now)).TotalSeconds;
                 changeIn8MilisecondInterval *= 0.8F;
             }
-            var realDx = (t.x-(float)(firstAvailableT.x))*changeIn8MilisecondInterval;
+            var realDx = (t.x-firstAvailableT.x)*changeIn8MilisecondInterval;
             if(realDx > 30F){
                 this.PrevItem();
                 activeTouchId = null;
@@ -464,7 +464,7 @@ public class ScrollingItems : MonoBehaviour
                 secondsPast *= 0.91F; //nerf a little
                 amIAbnormal = true;
             }
-            var realDx = (pt.x-(float)(previousTime.x))*secondsPast;
+            var realDx = (pt.x-previousTime.x)*secondsPast;
             var sign = Math2.IsPositive(realDx);
             if(Math.Abs(realDx)>250F){
                 if(amIAbnormal){
@@ -478,7 +478,7 @@ public class ScrollingItems : MonoBehaviour
             float itemJumpDecimal = itemNumberDecimal;
             // Each 1.85 item distances of velocity counts as one item jumped; under 0.2 stays put,
             // and under 1 moves to the next item in the swipe direction.
-            float realItemJumpDecimal = (float)Math.Abs(dx/(itemDistanceVar*1.85F));
+            float realItemJumpDecimal = Math.Abs(dx/(itemDistanceVar*1.85F));
             if(dx<0){
                 itemJumpDecimal += (float)Math.Floor(realItemJumpDecimal);
             }else{
@@ -499,7 +499,7 @@ public class ScrollingItems : MonoBehaviour
             {
                 // Paged types jump a fixed count on a fast swipe. A slow one rounds with a 0.15
                 // bias toward the drag direction.
-                if((float)Math.Abs(dx)>200)
+                if(Math.Abs(dx)>200)
                 {
                     if(targetItem>itemNumberDecimal)
                     {

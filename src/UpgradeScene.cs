@@ -351,7 +351,7 @@ public class UpgradeScene : MonoBehaviour {
     void disableUpgradeItem(GameObject obj)
     {
         obj.properties().bool1 = true;
-        ((tk2dBaseSprite)obj.properties().sprite1).SetBrightness(40f/255f);
+        obj.properties().sprite1.SetBrightness(40f/255f);
     }
     /// <summary>
     /// Refreshes every item, then sets the buy label, icons and price for the centred item.

@@ -155,7 +155,7 @@ namespace Galrovio
             double lastTime = SaveSystem.GetDouble(timerName, -1);
             double currTime = DateTime.UtcNow.Subtract(new DateTime(2013, 1, 1)).TotalSeconds;
             double timeDiff = currTime - lastTime;
-            double timeLeft = (double)timeInSec - timeDiff;
+            double timeLeft = timeInSec - timeDiff;
 
             Debug.Log(timerName + " - Timer Time Left: " + timeLeft + " sec");
 
@@ -205,7 +205,7 @@ namespace Galrovio
         public static float SpriteWidth(GameObject obj) {
             var sprite = obj.GetComponent<tk2dBaseSprite>();
             // Abs keeps widths positive when the sprite is flipped with negative scale.
-            return (float) Math.Abs(sprite.GetBounds().size.x);
+            return Math.Abs(sprite.GetBounds().size.x);
         }
         
         public static float SpriteHeight(MonoBehaviour obj) {
@@ -214,7 +214,7 @@ namespace Galrovio
         
         public static float SpriteHeight(GameObject obj) {
             var sprite = obj.GetComponent<tk2dBaseSprite>();
-            return (float) Math.Abs(sprite.GetBounds().size.y);
+            return Math.Abs(sprite.GetBounds().size.y);
         }
 
         #region Scheduling
@@ -262,13 +262,13 @@ namespace Galrovio
             var finalList = new HashSet<GameObject>();
 
 
-            foreach (var obj in allObjects) {
+            foreach (GameObject obj in allObjects) {
                 // Keeps active root objects only, and skips roots marked DontDestroyOnLoad.
                 // FindObjectsOfTypeAll also returns prefab assets, and the activeInHierarchy test
                 // drops those.
-                if (((GameObject) obj).activeInHierarchy && ((GameObject) obj).transform.root == ((GameObject)obj).transform && ((GameObject) obj).GetComponent<DontDestroyOnLoad>() == null) {
+                if (obj.activeInHierarchy && obj.transform.root == obj.transform && obj.GetComponent<DontDestroyOnLoad>() == null) {
 
-                    finalList.Add((GameObject) obj);
+                    finalList.Add(obj);
                 }
             }
             
