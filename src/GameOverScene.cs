@@ -64,9 +64,6 @@ public class GameOverScene : MonoBehaviour
         TweenParms TSParentParms0 = new TweenParms()
             .Prop("localScale", new Vector3(1.025f * tf_base, 0.98f * tf_base, theTitle.scale.z))
             .Ease(EaseType.Linear);
-        TweenParms TSParentParms1 = new TweenParms()
-            .Prop("localScale", new Vector3(0.975f * tf_base, 0.93f * tf_base, theTitle.scale.z))
-            .Ease(EaseType.Linear);
 
         // A single tween looped in Yoyo mode plays forward then back, so the title pulses between
         // the two scales. int.MaxValue - 1 loops makes it run for as long as the scene lives.

@@ -41,9 +41,6 @@ public class OptionViewController : MonoBehaviour
         TweenParms TSParentParms0 = new TweenParms()
             .Prop("scale", new Vector3(1.025f, 1.025f, theTitle.scale.z))
             .Ease(EaseType.Linear);
-        TweenParms TSParentParms1 = new TweenParms()
-            .Prop("scale", new Vector3(0.975f, 0.975f, theTitle.scale.z))
-            .Ease(EaseType.Linear);
         
         Sequence TSParentSeq = new Sequence(new SequenceParms().Loops(int.MaxValue - 1, LoopType.Yoyo));
         TSParentSeq.Append(HOTween.To(theTitle, 0.5f, TSParentParms0));

@@ -986,7 +986,6 @@ public class PlayViewController : MonoBehaviour {
 		parmsdown.Ease(Holoville.HOTween.EaseType.EaseInQuad);
 		
 		var downtime = 0.25f;
-		var uptime = 0.554f;
 		
 		Holoville.HOTween.TweenParms parmsup = new Holoville.HOTween.TweenParms();
 		parmsup.Prop("position", new Vector3(theFist.transform.position.x, Util2.screenHeight, theFist.transform.position.z));
@@ -1114,11 +1113,10 @@ public class PlayViewController : MonoBehaviour {
 		// end.
 		float t = (-dy - (float) Math.Pow(Math.Pow(dy, 2) - 4 * (0.5f*-a) * (A-B), 0.5f))/(-a) / tickMod;
 		
-		float time = t;
 		float distance = bubbleGoalVector.x + Math2.NumberBetween(-120, 5) - theEnemy.transform.position.x;
 		// Spreads the horizontal distance to the blender over that flight time, so the enemy lands
 		// near the opening.
-		float dx = (distance)/time/tickMod;
+		float dx = (distance)/t/tickMod;
 		
 		theEnemy.dy = dy*30;
 		theEnemy.dx = dx*30;

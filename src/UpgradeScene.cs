@@ -415,9 +415,6 @@ public class UpgradeScene : MonoBehaviour {
             checkmarkIcon.SetVisible(false);
         }
 
-        GameManager gm = GameManager.SharedManager();
-        tk2dTextMesh upgradeInfoText = upgradeItemObj.properties().text1;
-
         
 
         // Prices follow one pattern: a fixed unlock price at level 0, then a base plus a step per
@@ -563,8 +560,6 @@ public class UpgradeScene : MonoBehaviour {
         if (GameManager.SharedManager().theMoney >= itemPrice)
         {
             GameObject upgradeItemObj = theScrollingItems.currentItem;
-
-            tk2dTextMesh upgradeInfoText = upgradeItemObj.properties().text1;
             
             GameManager gm = GameManager.SharedManager();
             AbilityType ability = (AbilityType)upgradeItemObj.properties().type1;

@@ -18,10 +18,7 @@ namespace Galrovio
 		{
 			// The timer stores its start as seconds since 2013-01-01 UTC, kept in SaveSystem so it
 			// survives restarts.
-			double lastTime = SaveSystem.GetDouble(timerName);
-			
 			double currTime = System.DateTime.UtcNow.Subtract(new System.DateTime(2013, 1, 1, 0, 0, 0)).TotalSeconds;
-			double elapsedTime = currTime - lastTime;
 
 			SaveSystem.SetDouble(timerName, currTime);
 			SaveSystem.SetFloat(timerName + "_duration", durationInSec);
