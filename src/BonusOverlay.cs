@@ -54,15 +54,15 @@ public class BonusOverlay : MonoBehaviour {
 		}
 		
 		
-		int ll = GameManager.SharedManager().levelNum;
+		int levelNum = GameManager.SharedManager().levelNum;
 		PlayViewController p = (PlayViewController)FindObjectOfType(typeof(PlayViewController));
 		comboMax = p.comboMax;
 		cashOrig = cashVar = p.theMoney;
 		
 		
-		bonusMax = (Mathf.Ceil((( 30 + 30*(ll+1) + 7*comboMax)) * 12));
+		bonusMax = (Mathf.Ceil((( 30 + 30*(levelNum+1) + 7*comboMax)) * 12));
 		
-		if (ll == 2) {
+		if (levelNum == 2) {
 			bonusMax += 100;
 		}
 		

@@ -210,13 +210,13 @@ public class PlayViewController : MonoBehaviour {
 	
 	// MAP CALLS
 	public void PauseBtn(){
-		GameObject instructionOverlay = (GameObject) Instantiate(Resources.Load("PauseMenu"));
-		instructionOverlay.transform.position = new Vector3(0, 0, uiMapZ);
+		GameObject pauseMenu = (GameObject) Instantiate(Resources.Load("PauseMenu"));
+		pauseMenu.transform.position = new Vector3(0, 0, uiMapZ);
 	}
 	
 	public void AbilityBtn(){
-		GameObject instructionOverlay = (GameObject) Instantiate(Resources.Load("AbilityOverlay"));
-		instructionOverlay.transform.position = new Vector3(0, 0, uiMapZ);
+		GameObject abilityOverlay = (GameObject) Instantiate(Resources.Load("AbilityOverlay"));
+		abilityOverlay.transform.position = new Vector3(0, 0, uiMapZ);
 	}
 	
 	void HandleEnterFrame(float dt){
@@ -488,8 +488,8 @@ public class PlayViewController : MonoBehaviour {
 	private GameObject SetupCloud(){
 		var theCloud = (GameObject) Instantiate(Resources.Load("Cloud"));
 		theCloud.transform.parent = generatedMap.transform;
-		var theScaleX = theCloud.GetComponent<tk2dSprite>().GetBounds().size.x;
-		theCloud.transform.position = new Vector3(Math2.NumberBetween(0 - theScaleX/2, Util2.screenWidth + theScaleX/2), Math2.NumberBetween(230, 280), 40 + cloudArray.Count/10f);
+		var cloudWidth = theCloud.GetComponent<tk2dSprite>().GetBounds().size.x;
+		theCloud.transform.position = new Vector3(Math2.NumberBetween(0 - cloudWidth/2, Util2.screenWidth + cloudWidth/2), Math2.NumberBetween(230, 280), 40 + cloudArray.Count/10f);
 		theCloud.GetComponent<Cloud>().dx = Math2.NumberBetween(3, 6);
 		
 		if(Math2.PercentChance(50)){

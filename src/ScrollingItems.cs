@@ -391,21 +391,21 @@ public class ScrollingItems : MonoBehaviour
     
         var pt = touch.previousPosition;
         if(scrollType == ScrollType.InstantMove){
-            float changeIn8MilisecondInterval = 1.0f;
+            float changeIn80MillisecondInterval = 1.0f;
             var firstAvailableT = Vector2.zero;
             // Velocity is taken over the last 80 ms; a shorter touch history is scaled up to 80 ms
             // and reduced by 0.8. One page turn per swipe, then the touch is released.
             if(touchPointArray.timeLength.TotalSeconds>=0.08F){
                 firstAvailableT = touchPointArray.ObjectAtSecondsAgo(0.08F); //time T
                 var firstAvailableTime = touchPointArray.DateForObject(firstAvailableT); // date of time T
-                changeIn8MilisecondInterval = -0.08F/(float)(firstAvailableTime.Subtract(DateTime.Now)).TotalSeconds;
+                changeIn80MillisecondInterval = -0.08F/(float)(firstAvailableTime.Subtract(DateTime.Now)).TotalSeconds;
             }else{
                 firstAvailableT = touchPointArray[0];
                 var firstAvailableTime = touchPointArray.DateForObject(firstAvailableT); // date of time T
-                changeIn8MilisecondInterval = -0.08F/(float)(firstAvailableTime.Subtract(DateTime.Now)).TotalSeconds;
-                changeIn8MilisecondInterval *= 0.8F;
+                changeIn80MillisecondInterval = -0.08F/(float)(firstAvailableTime.Subtract(DateTime.Now)).TotalSeconds;
+                changeIn80MillisecondInterval *= 0.8F;
             }
-            var realDx = (t.x-firstAvailableT.x)*changeIn8MilisecondInterval;
+            var realDx = (t.x-firstAvailableT.x)*changeIn80MillisecondInterval;
             if(realDx > 30F){
                 this.PrevItem();
                 activeTouchId = null;
@@ -448,23 +448,23 @@ public class ScrollingItems : MonoBehaviour
             return;
         }else{
             var pt = touch.previousPosition;
-            var previousTime = Vector2.zero;
+            var previousPoint = Vector2.zero;
             var secondsPast = 1.0f;
             bool amIAbnormal = false;
             // Swipe speed is taken over the last 100 ms. A shorter touch is scaled and reduced,
             // and its speed capped at 250, so quick flicks do not overshoot.
             if(touchPointArray.timeLength.TotalSeconds>=0.1F){
-                previousTime = touchPointArray.ObjectAtSecondsAgo(0.1F); //time T
-                var previousDate = touchPointArray.DateForObject(previousTime); // date of time T
+                previousPoint = touchPointArray.ObjectAtSecondsAgo(0.1F); //time T
+                var previousDate = touchPointArray.DateForObject(previousPoint); // date of time T
                 secondsPast = -0.1F/(float)(previousDate.Subtract(DateTime.Now)).TotalSeconds;
             }else{
-                previousTime = touchPointArray[0];
-                var firstDate = touchPointArray.DateForObject(previousTime); // date of time T
+                previousPoint = touchPointArray[0];
+                var firstDate = touchPointArray.DateForObject(previousPoint); // date of time T
                 secondsPast = -0.1F/(float)(firstDate.Subtract(DateTime.Now)).TotalSeconds;
                 secondsPast *= 0.91F; //nerf a little
                 amIAbnormal = true;
             }
-            var realDx = (pt.x-previousTime.x)*secondsPast;
+            var realDx = (pt.x-previousPoint.x)*secondsPast;
             var sign = Math2.IsPositive(realDx);
             if(Math.Abs(realDx)>250F){
                 if(amIAbnormal){

@@ -66,21 +66,21 @@ public class UpgradeScene : MonoBehaviour {
             // Each item is a copy of the template, so the template is destroyed only after the
             // loop.
             GameObject itemObj = (GameObject)Instantiate(upgradeItemExample);
-            tk2dTextMesh moneyText = itemObj.properties().text1;
-            tk2dTextMesh usedText = itemObj.properties().text2;
+            tk2dTextMesh titleText = itemObj.properties().text1;
+            tk2dTextMesh descriptionText = itemObj.properties().text2;
             tk2dSprite itemSprite = itemObj.properties().sprite1;
 
             if (i == 0)
             {
-                moneyText.text = "Electricity Surge";
-                usedText.text = "Kill enemies that get too close.";
+                titleText.text = "Electricity Surge";
+                descriptionText.text = "Kill enemies that get too close.";
                 itemSprite.SetSprite("Upgrade-Electricity");
                 itemObj.properties().type1 = (int)AbilityType.Electricity;
             }
             else if (i == 1)
             {
-                moneyText.text = "Gravity Turret";
-                usedText.text = "Suck up waves of enemies.";
+                titleText.text = "Gravity Turret";
+                descriptionText.text = "Suck up waves of enemies.";
                 itemSprite.SetSprite("Upgrade-Turret");
                 itemObj.properties().type1 = (int)AbilityType.Turret;
                 // Some sprites are moved down 4 units; this is applied once, at creation.
@@ -88,60 +88,60 @@ public class UpgradeScene : MonoBehaviour {
             }
             else if (i == 2)
             {
-                moneyText.text = "Typhoon Jet";
-                usedText.text = "Unleash a strong typhoon.";
+                titleText.text = "Typhoon Jet";
+                descriptionText.text = "Unleash a strong typhoon.";
                 itemSprite.SetSprite("Upgrade-Fan");
                 itemObj.properties().type1 = (int)AbilityType.Fan;
             }
             else if (i == 3)
             {
-                moneyText.text = "Emergency Repair";
-                usedText.text = "Gives you a fix when you need it most.";
+                titleText.text = "Emergency Repair";
+                descriptionText.text = "Gives you a fix when you need it most.";
                 itemSprite.SetSprite("Upgrade-Glue");
                 itemObj.properties().type1 = (int)AbilityType.Glue;
             }
             else if (i == 4)
             {
-                moneyText.text = "Stick Barrage";
-                usedText.text = "Launch a barrage of captured sticks.";
+                titleText.text = "Stick Barrage";
+                descriptionText.text = "Launch a barrage of captured sticks.";
                 itemSprite.SetSprite("Upgrade-Catapult");
                 itemObj.properties().type1 = (int)AbilityType.Catapult;
                 itemSprite.transform.position = new Vector3(itemSprite.GetX(), itemSprite.GetY() - 4, itemSprite.GetZ());
             }
             else if (i == 5)
             {
-                moneyText.text = "Fist Of God";
-                usedText.text = "Rain down a flurry of punches.";
+                titleText.text = "Fist Of God";
+                descriptionText.text = "Rain down a flurry of punches.";
                 itemSprite.SetSprite("Upgrade-Fist");
                 itemObj.properties().type1 = (int)AbilityType.Fist;
             }
             else if (i == 6)
             {
-                moneyText.text = "Doom Machine";
-                usedText.text = "Unleash pulses of death and destruction.";
+                titleText.text = "Doom Machine";
+                descriptionText.text = "Unleash pulses of death and destruction.";
                 itemSprite.SetSprite("Upgrade-Death");
                 itemObj.properties().type1 = (int)AbilityType.Doom;
                 itemSprite.transform.position = new Vector3(itemSprite.GetX(), itemSprite.GetY() - 4, itemSprite.GetZ());
             }
             else if (i == 7)
             {
-                moneyText.text = "Black Hole Generator";
-                usedText.text = "Pull all enemies into your blender.";
+                titleText.text = "Black Hole Generator";
+                descriptionText.text = "Pull all enemies into your blender.";
                 itemSprite.SetSprite("Upgrade-Blackhole");
                 itemObj.properties().type1 = (int)AbilityType.Blackhole;
                 itemSprite.transform.position = new Vector3(itemSprite.GetX(), itemSprite.GetY() - 4, itemSprite.GetZ());
             }
             else if (i == 8)
             {
-                moneyText.text = "Victory Trophy";
-                usedText.text = "Spend and compete in global leaderboards.";
+                titleText.text = "Victory Trophy";
+                descriptionText.text = "Spend and compete in global leaderboards.";
                 itemSprite.SetSprite("Upgrade-Cash");
                 itemObj.properties().type1 = (int)AbilityType.Trophy;
                 itemSprite.transform.position = new Vector3(itemSprite.GetX(), itemSprite.GetY() - 4, itemSprite.GetZ());
             }
 
-            moneyText.Commit();
-            usedText.Commit();
+            titleText.Commit();
+            descriptionText.Commit();
             theScrollingItems.AddItem(itemObj);
         }
 
@@ -206,8 +206,8 @@ public class UpgradeScene : MonoBehaviour {
             GameManager gm = GameManager.SharedManager();
             GameObject upgradeItemObj = theScrollingItems.itemArray[i];
             
-            tk2dTextMesh moneyText = upgradeItemObj.properties().text1;
-            tk2dTextMesh usedText = upgradeItemObj.properties().text2;
+            tk2dTextMesh titleText = upgradeItemObj.properties().text1;
+            tk2dTextMesh descriptionText = upgradeItemObj.properties().text2;
 
             AbilityType ability = (AbilityType)upgradeItemObj.properties().type1;
 
@@ -267,7 +267,7 @@ public class UpgradeScene : MonoBehaviour {
 
             if (iLevel >= 1 && ability != AbilityType.Trophy )
             {
-                usedText.text = "Reduce ability cooldown by " + (10 * iLevel) + "%."; 
+                descriptionText.text = "Reduce ability cooldown by " + (10 * iLevel) + "%."; 
             }
             
 
@@ -324,19 +324,19 @@ public class UpgradeScene : MonoBehaviour {
 
             if (upgradeItemObj.properties().bool1 == true)
             {
-                moneyText.text = "Special Ability";
+                titleText.text = "Special Ability";
                 // Example: Fist unlocks at 15, so at level 12 it reads "Reveal this ability in 3
                 // levels."
                 int diff = unlockLevel - GameManager.SharedManager().levelNum;
 
                 if (timeToUnlock == false)
                 {
-                    usedText.text = "Reveal this ability in *0* levels.".Replace("*0*", diff + "");
+                    descriptionText.text = "Reveal this ability in *0* levels.".Replace("*0*", diff + "");
                     timeToUnlock = true;
                 }
                 else
                 {
-                    usedText.text = "Reveal this ability soon.";
+                    descriptionText.text = "Reveal this ability soon.";
                 }
 
             }
