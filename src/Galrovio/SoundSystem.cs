@@ -114,7 +114,7 @@ namespace Galrovio
 		{
 			Init();
 			masterVolume = volume;
-			if(!soundMuted) AudioListener.volume = masterVolume * soundVolume;;
+			if(!soundMuted) AudioListener.volume = masterVolume * soundVolume;
 		}
 		
 		public static void SetMusicVolume(float volume)

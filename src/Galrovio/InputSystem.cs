@@ -3,7 +3,7 @@ using System.Collections;
 
 namespace Galrovio{
 	/**********************************************
-	  * @class Input_System
+	  * @class InputSystem
 	  *
 	  * Manages all Input related tasks
 	  * manages multi-touch and gestures (USUALLY)
