@@ -16,11 +16,7 @@ public class BonusOverlay : MonoBehaviour {
 	
 	void Start () {
 		
-		bool showChart = false;
-		
-		showChart = true;
-		
-		if (GameManager.SharedManager().levelNum >= 10 && showChart == true) {
+		if (GameManager.SharedManager().levelNum >= 10) {
 		
 			Galrovio.Util2.ScheduleOnce(()=>{
 				if (SaveSystem.GetBool("alreadyRated", -1) == false && GameManager.SharedManager().askedToRateAlready == false) {

@@ -17,7 +17,7 @@ public class GameOverScene : MonoBehaviour
 
         GA.API.Design.NewEvent("DeathLevel:" + GameManager.SharedManager().levelNum);
         // The ad shows only when ads are on and the "_deathScreenAd" timer allows it, at most once
-        // per 2-minute window if TimerCheckMin measures minutes.
+        // per 2 minutes.
         if (!GameManager.SharedManager().isNoAds && Util2.TimerCheckMin("_deathScreenAd", 2) == true)
         {
             Debug.Log("TRYING TO SHOW CHARTBOOST");
