@@ -249,11 +249,11 @@ public class UpgradeScene : MonoBehaviour {
                 upgradeItemObj.properties().int1 = gm.numVictoryTrophies;
                 if (gm.numVictoryTrophies <= 0)
                 {
-                    upgradeItemObj.properties().text1.text = "Victory Trophies";
+                    titleText.text = "Victory Trophies";
                 }
                 else
                 {
-                    upgradeItemObj.properties().text1.text = "Victory Trophies x" + gm.numVictoryTrophies;
+                    titleText.text = "Victory Trophies x" + gm.numVictoryTrophies;
                 }
             }
             
